@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using System.Web;
+using BeltaZo.Core;
+using BeltaZo.Localization;
+using Newtonsoft.Json;
+
+namespace BeltaZo.Azure
+{
+    public class Translator : ATranslator
+    {
+        #region Constants
+
+        private const string TEXT_TRANSLATION_API_SUBSCRIPTION_KEY = "YOUR_TRANSLATOR_SUBSCRIPTION_KEY";
+        private const string URI = "https://api.cognitive.microsofttranslator.com/";
+
+        #endregion
+
+        #region Fields
+
+        private readonly AzureAuthToken tokenProvider;
+
+        #endregion
+
+        #region Constructors
+
+        public Translator()
+        {
+            tokenProvider = new AzureAuthToken(TEXT_TRANSLATION_API_SUBSCRIPTION_KEY);
+        }
+
+        #endregion
+
+        #region Methods
+
+        public override string GetName()
+        {
+            return "Microsoft";
+        }
+
+        private async Task<T> ProcessRequest<T>(
+            string uri, 
+            object body = null, 
+            string acceptLanguage = null)
+        {
+            // Appends with "&" when the URI already has a query string, so
+            // "languages?scope=translation" becomes "languages?scope=translation&api-version=3.0".
+            uri += uri.Contains("?") ? "&" : "?";
+            uri += "api-version=3.0";
+
+            // The token is fetched before every request and sent as the Authorization header value
+            // exactly as returned.
+            var token = await tokenProvider.GetAccessTokenAsync();
+
+            var request = WebRequest.Create(uri);
+            request.Proxy = null;
+            request.Headers.Add("Authorization", token);
+
+            if (!string.IsNullOrWhiteSpace(acceptLanguage))
+            {
+                request.Headers.Add("Accept-Language", acceptLanguage);
+            }
+
+            // A body switches the request to a JSON POST; without one the request keeps the
+            // default method.
+            if (body != null)
+            {
+                request.ContentType = "application/json";
+                request.Method = "POST";
+                using (var writer = new StreamWriter(request.GetRequestStream()))
+                {
+                    writer.Write(JsonConvert.SerializeObject(body));
+                }
+            }
+
+            // Closed in finally so the response is released even when reading or deserializing
+            // throws; errors from GetResponseAsync propagate to the caller.
+            WebResponse response = null;
+            try
+            {
+                // Get the response.
+                response = await request.GetResponseAsync();
+                using (var stream = response.GetResponseStream())
+                using (var reader = new StreamReader(stream))
+                {
+                    var content = await reader.ReadToEndAsync();
+                    return JsonConvert.DeserializeObject<T>(content);
+                }
+            }
+            finally
+            {
+                if (response != null) response.Close();
+            }
+        }
+
+        public override async Task<List<Language>> GetLangauges(
+            string targetLanguageCode, 
+            ProgressService progress)
+        {
+            // The request is counted as a single progress step; Stop is skipped if the request
+            // throws.
+            progress?.Start(Locale.LoadingLanguages, 1);
+            var uri = URI + "languages?scope=translation";
+            // The target code goes in Accept-Language, so language names come back in that
+            // language.
+            var languagesDto = await ProcessRequest<Dtos.LanguagesResult>(uri, null, targetLanguageCode);
+            progress?.Stop();
+
+            // Dictionary keys are language codes; names are lower-cased before sorting.
+            var languages = languagesDto.Translation
+                .Select(l => new Language(l.Key, l.Value.Name.ToLower())).ToList();
+            languages.Sort();
+            return languages;
+        }
+
+        public override string Translate(string text, Language fromLanguage, Language toLanguage)
+        {
+            var uri = URI + "translate?from=" + fromLanguage.Code + "&to=" + toLanguage.Code;
+            // Sent as a one-element array, so exactly one result is expected back.
+            var body = new object[] { new { Text = text.Trim() } };
+            // Blocks on the async request; an error surfaces wrapped in an AggregateException.
+            Dtos.TranslationResult[] result = ProcessRequest<Dtos.TranslationResult[]>(uri, body).Result;
+
+            // Only the first translation of the first result is used; an empty array throws.
+            return result[0].Translations[0].Text;
+        }
+
+        public override async Task PreloadToken(ProgressService progressService)
+        {
+            progressService.Start(Locale.ConnectingToServer, 1);
+            try
+            {
+                // Failures are reported through progressService rather than rethrown.
+                await tokenProvider.GetAccessTokenAsync();
+                progressService.Stop();
+            }
+            catch (Exception e)
+            {
+                progressService.SetError(Locale.ConnectionError + ": " + e.Message);
+            }
+        }
+
+        public override string GetIcon()
+        {
+            return "bing-translate.ico";
+        }
+
+        public override string GetUrl(TranslationResult translationResult)
+        {
+            return string.Format("https://www.bing.com/translator?from={0}&to={1}&text={2}", 
+                HttpUtility.UrlEncode(translationResult.From.Code),
+                HttpUtility.UrlEncode(translationResult.To.Code),
+                HttpUtility.UrlEncode(translationResult.InputText));
+        }
+
+        #endregion
+    }
+}
