@@ -1,7 +1,6 @@
 using TorriNo;
 using TorriNo.Utils.Storages;
 using TorriNo.WPF;
-using BeltaZo.Translation;
 using System;
 using System.Collections.Generic;
 using System.Net;

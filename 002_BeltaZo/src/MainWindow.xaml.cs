@@ -1,11 +1,9 @@
-using TorriNo.Frameworks;
 using TorriNo.Utils;
 using TorriNo.Utils.Cache;
 using TorriNo.Utils.Storages;
 using TorriNo.WPF;
 using BeltaZo.Azure;
 using BeltaZo.Core;
-using BeltaZo.Core.Translators;
 using BeltaZo.Localization;
 using BeltaZo.UI;
 using BeltaZo.Google;
@@ -193,17 +191,17 @@ namespace BeltaZo
             else
             {
                 specialHotKey.KeyPressed += Hotkey_KeyPressed;
-                SpecialHotKeyType key = SpecialHotKeyType.Shift;
+                SpecialHotKeyType key = SpecialHotKeyType.SHIFTx2;
                 switch (cHotkey.SelectedIndex)
                 {
                     case 0:
-                        key = SpecialHotKeyType.Alt;
+                        key = SpecialHotKeyType.ALTx2;
                         break;
                     case 1:
-                        key = SpecialHotKeyType.Shift;
+                        key = SpecialHotKeyType.SHIFTx2;
                         break;
                     case 2:
-                        key = SpecialHotKeyType.Ctrl;
+                        key = SpecialHotKeyType.CTRLx2;
                         break;
                 }
                 specialHotKey.RegisterHotKey(key);
@@ -816,7 +814,7 @@ namespace BeltaZo
         /// </summary>
         private void cInputText_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return && !Keyboard.IsKeyDown(Key.LeftShift) && !Keyboard.IsKeyDown(Key.RightShift))
+            if (e.Key == Key.Return && !System.Windows.Input.Keyboard.IsKeyDown(Key.LeftShift) && !System.Windows.Input.Keyboard.IsKeyDown(Key.RightShift))
             {
                 // odstranim shift enter vytvoreni noveho radku
                 cInputText.Text = previousTextInput;

@@ -26,7 +26,7 @@ namespace BeltaZo
             // The hotkey is stored as text; a stored value that is not an integer makes int.Parse
             // throw.
             get { return int.Parse(storager.GetValue("hotkey", "0")); }
-            set { storager.SetValue("hotkey", value); }
+            set { storager.SetValue("hotkey", value.ToString()); }
         }
 
         public bool GoogleEnabled

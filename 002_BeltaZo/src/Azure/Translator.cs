@@ -160,4 +160,45 @@ namespace BeltaZo.Azure
 
         #endregion
     }
+
+    /// <summary>
+    /// Gets access tokens for a subscription key from the token service, and reuses each until
+    /// shortly before it expires.
+    /// </summary>
+    public class AzureAuthToken
+    {
+        private const string SERVICE_URL = "https://api.cognitive.microsoft.com/sts/v1.0/issueToken";
+
+        // A token is valid for ten minutes; a new one is asked for after nine.
+        private static readonly TimeSpan TOKEN_LIFETIME = TimeSpan.FromMinutes(9);
+
+        private readonly string subscriptionKey;
+        private string token;
+        private DateTime tokenTime;
+
+        public AzureAuthToken(string subscriptionKey)
+        {
+            this.subscriptionKey = subscriptionKey;
+        }
+
+        /// <summary>
+        /// Returns the Authorization header value: "Bearer " and the token.
+        /// </summary>
+        public async Task<string> GetAccessTokenAsync()
+        {
+            if (token != null && DateTime.UtcNow - tokenTime < TOKEN_LIFETIME)
+                return token;
+
+            using (var client = new HttpClient(new HttpClientHandler { UseProxy = false }))
+            using (var request = new HttpRequestMessage(HttpMethod.Post, SERVICE_URL))
+            {
+                request.Headers.Add("Ocp-Apim-Subscription-Key", subscriptionKey);
+                var response = await client.SendAsync(request);
+                response.EnsureSuccessStatusCode();
+                token = "Bearer " + await response.Content.ReadAsStringAsync();
+                tokenTime = DateTime.UtcNow;
+                return token;
+            }
+        }
+    }
 }

@@ -2,24 +2,32 @@ using System;
 using Microsoft.Win32;
 using System.Windows.Forms;
 using Newtonsoft.Json;
+using TorriNo.Utils.Storages;
 
 namespace BeltaZo
 {
-    public class RegistrySpace
+    public class RegistryStorager : IStorager
     {
         /// <summary>
         /// Every settings method opens this subkey under HKEY_CURRENT_USER, so settings are per
         /// Windows user.
         /// </summary>
-        private static string Space = @"Software\Dralavia\BeltaZo";
+        private readonly string Space;
+        private readonly string appName;
+
+        public RegistryStorager(string name)
+        {
+            this.appName = name;
+            Space = @"Software\Dralavia\" + name;
+        }
 
 
-        public static void CreateUserRegistrySpace()
+        public void CreateUserRegistrySpace()
         {
             RegistryKey dralaviaSpace = Registry.CurrentUser.CreateSubKey(Space);
         }
 
-        public static string GetValue(string name, string defaultValue)
+        public string GetValue(string name, string defaultValue)
         {
             RegistryKey space = Registry.CurrentUser.OpenSubKey(Space);
             if (space != null)
@@ -33,7 +41,7 @@ namespace BeltaZo
             return defaultValue;
         }
 
-        public static void SetValue(string name, string value)
+        public void SetValue(string name, string value)
         {
             RegistryKey space = Registry.CurrentUser.OpenSubKey(Space, true);
             if (space != null)
@@ -43,13 +51,13 @@ namespace BeltaZo
             }
             else
             {
-                // When the subkey is missing, this call only creates it; the value passed in is
-                // not written until a later call.
+                // When the subkey is missing, it is created first and the value written into it.
                 CreateUserRegistrySpace();
+                SetValue(name, value);
             }
         }
 
-        internal static bool SetOnStartup(bool on, string path)
+        internal bool SetOnStartup(bool on, string path)
         {
             // Startup entries live under the per-user Run key, so only the current user's logon
             // launches the program.
@@ -58,13 +66,13 @@ namespace BeltaZo
             {
                 if (on)
                 {
-                    space.SetValue("BeltaZo", path, RegistryValueKind.String);
+                    space.SetValue(appName, path, RegistryValueKind.String);
                 }
                 else
                 {
                     // Passing false means no exception is thrown when there is no startup entry to
                     // delete.
-                    space.DeleteValue("BeltaZo", false);
+                    space.DeleteValue(appName, false);
                 }
                 space.Close();
                 return true;
@@ -73,12 +81,12 @@ namespace BeltaZo
             return false;
         }
 
-        internal static bool GetOnStartup()
+        internal bool GetOnStartup()
         {
             RegistryKey space = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
             if (space != null)
             {
-                var value = (string)space.GetValue("BeltaZo", "");
+                var value = (string)space.GetValue(appName, "");
                 space.Close();
                 // An empty stored path counts the same as no entry.
                 return (value != "");
@@ -87,15 +95,15 @@ namespace BeltaZo
             return false;
         }
 
-        internal static bool SpaceExists()
+        internal bool SpaceExists()
         {
             RegistryKey space = Registry.CurrentUser.OpenSubKey(Space);
             return (space != null);
         }
 
-        internal static void SetExePath(string path)
+        internal void SetExePath(string path)
         {
-            RegistrySpace.SetValue("ExeDir", path);
+            SetValue("ExeDir", path);
         }
-    } // end RegistrySpace
+    } // end RegistryStorager
 }
