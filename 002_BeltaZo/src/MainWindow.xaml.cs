@@ -115,7 +115,8 @@ namespace BeltaZo
                     })
             });
 
-            this.updateManager = new UpdateManager(MyApp.AppSettings, DOWNLOAD_URL);
+            // BELTAZO_UPDATE_URL, when set, points the update check at another download folder.
+            this.updateManager = new UpdateManager(MyApp.AppSettings, Environment.GetEnvironmentVariable("BELTAZO_UPDATE_URL") ?? DOWNLOAD_URL);
             this.systemLanguageTwoLetter = CultureInfo.InstalledUICulture.TwoLetterISOLanguageName;
             this.progressService = new ProgressService(cStatusBar);
 

@@ -19,6 +19,12 @@ namespace BeltaZo.Azure
         private const string TEXT_TRANSLATION_API_SUBSCRIPTION_KEY = "YOUR_TRANSLATOR_SUBSCRIPTION_KEY";
         private const string URI = "https://api.cognitive.microsofttranslator.com/";
 
+        // BELTAZO_MICROSOFT_URL, when set, points the translator at another address.
+        private static string ServiceUri
+        {
+            get { return Environment.GetEnvironmentVariable("BELTAZO_MICROSOFT_URL") ?? URI; }
+        }
+
         #endregion
 
         #region Fields
@@ -105,7 +111,7 @@ namespace BeltaZo.Azure
             // The request is counted as a single progress step; Stop is skipped if the request
             // throws.
             progress?.Start(Locale.LoadingLanguages, 1);
-            var uri = URI + "languages?scope=translation";
+            var uri = ServiceUri + "languages?scope=translation";
             // The target code goes in Accept-Language, so language names come back in that
             // language.
             var languagesDto = await ProcessRequest<Dtos.LanguagesResult>(uri, null, targetLanguageCode);
@@ -120,11 +126,12 @@ namespace BeltaZo.Azure
 
         public override string Translate(string text, Language fromLanguage, Language toLanguage)
         {
-            var uri = URI + "translate?from=" + fromLanguage.Code + "&to=" + toLanguage.Code;
+            var uri = ServiceUri + "translate?from=" + fromLanguage.Code + "&to=" + toLanguage.Code;
             // Sent as a one-element array, so exactly one result is expected back.
             var body = new object[] { new { Text = text.Trim() } };
-            // Blocks on the async request; an error surfaces wrapped in an AggregateException.
-            Dtos.TranslationResult[] result = ProcessRequest<Dtos.TranslationResult[]>(uri, body).Result;
+            // Blocks on the async request; an error surfaces as thrown, not wrapped in an
+            // AggregateException.
+            Dtos.TranslationResult[] result = ProcessRequest<Dtos.TranslationResult[]>(uri, body).GetAwaiter().GetResult();
 
             // Only the first translation of the first result is used; an empty array throws.
             return result[0].Translations[0].Text;
@@ -169,6 +176,12 @@ namespace BeltaZo.Azure
     {
         private const string SERVICE_URL = "https://api.cognitive.microsoft.com/sts/v1.0/issueToken";
 
+        // BELTAZO_MICROSOFT_TOKEN_URL, when set, points the token service at another address.
+        private static string ServiceUrl
+        {
+            get { return Environment.GetEnvironmentVariable("BELTAZO_MICROSOFT_TOKEN_URL") ?? SERVICE_URL; }
+        }
+
         // A token is valid for ten minutes; a new one is asked for after nine.
         private static readonly TimeSpan TOKEN_LIFETIME = TimeSpan.FromMinutes(9);
 
@@ -190,7 +203,7 @@ namespace BeltaZo.Azure
                 return token;
 
             using (var client = new HttpClient(new HttpClientHandler { UseProxy = false }))
-            using (var request = new HttpRequestMessage(HttpMethod.Post, SERVICE_URL))
+            using (var request = new HttpRequestMessage(HttpMethod.Post, ServiceUrl))
             {
                 request.Headers.Add("Ocp-Apim-Subscription-Key", subscriptionKey);
                 var response = await client.SendAsync(request);

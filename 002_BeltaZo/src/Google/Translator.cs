@@ -31,9 +31,15 @@ namespace BeltaZo.Google
             
             // The credential is parsed from the inline service-account JSON, so malformed JSON
             // makes the constructor throw.
-            var credentials = GoogleCredential.FromJson(json);
+            // GOOGLE_APPLICATION_CREDENTIALS, when set, names a service-account file used instead.
+            var credentialsFile = System.Environment.GetEnvironmentVariable("GOOGLE_APPLICATION_CREDENTIALS");
+            var credentials = credentialsFile != null ? GoogleCredential.FromFile(credentialsFile) : GoogleCredential.FromJson(json);
 
-            client = TranslationClient.Create(credentials);
+            // BELTAZO_GOOGLE_URL, when set, points the client at another address.
+            var baseUri = System.Environment.GetEnvironmentVariable("BELTAZO_GOOGLE_URL");
+            client = baseUri == null
+                ? TranslationClient.Create(credentials)
+                : new TranslationClientBuilder { BaseUri = baseUri, GoogleCredential = credentials }.Build();
         }
 
         public override string GetName() { return "Google"; }
