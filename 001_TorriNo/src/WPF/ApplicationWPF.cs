@@ -14,7 +14,7 @@ namespace TorriNo.WPF
     /// Base of the applications: their settings and storage, one running instance, and error
     /// reporting.
     /// </summary>
-    public class ApplicationWPF : Application
+    public abstract class ApplicationWPF : Application
     {
         public AppSettings AppSettings { get; }
         public AppStorage AppStorage { get; }
@@ -25,15 +25,9 @@ namespace TorriNo.WPF
             AppStorage = GetAppStorage();
         }
 
-        protected virtual AppSettings GetAppSettings()
-        {
-            return new AppSettings("", "", "", "");
-        }
+        protected abstract AppSettings GetAppSettings();
 
-        protected virtual AppStorage GetAppStorage()
-        {
-            return null;
-        }
+        protected abstract AppStorage GetAppStorage();
 
         /// <summary>
         /// The first launch creates the application and runs it; a later launch hands its
