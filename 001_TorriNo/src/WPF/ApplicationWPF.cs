@@ -36,9 +36,10 @@ namespace TorriNo.WPF
         public static void CreateAppFirstInstance<T>(string name, Func<T> create) where T : ApplicationWPF
         {
             bool isFirst;
-            using (new Mutex(true, name + "-" + Environment.UserName, out isFirst))
+            var instanceName = name + "-" + Environment.UserName;
+            using (new Mutex(true, instanceName, out isFirst))
             {
-                var pipeName = name + "-" + Environment.UserName + "-args";
+                var pipeName = instanceName + "-args";
                 if (!isFirst)
                 {
                     using (var client = new NamedPipeClientStream(".", pipeName, PipeDirection.Out))
