@@ -17,7 +17,7 @@ namespace TorriNo.Utils
 
         public void RegisterHotKey(KeyDefinition hotKey)
         {
-            var id = hotkeyRegistrations.Count + 1;
+            var id = hotkeyRegistrations.Count == 0 ? 1 : hotkeyRegistrations.Values.Max() + 1;
             if (!RegisterHotKey(window.Handle, id, (uint)hotKey.ModifierKeys, (uint)KeyDefinition.WpfKeyToFormKey(hotKey.Key)))
                 throw new InvalidOperationException("Couldn’t register the hot key.");
             hotkeyRegistrations.Add(hotKey, id);
