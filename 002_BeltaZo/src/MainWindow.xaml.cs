@@ -493,7 +493,7 @@ namespace BeltaZo
                     foreach (var anotherLanguage in activeLanguageComboboxes)
                     {
                         // Je to hlavni prelozeni nebo ne
-                        var isMainTranslation = Core.Language.GetFromCombo(this.cAnotherLanguage1).Equals(anotherLanguage.Language) && pendingTranslation.From == null;
+                        var isMainTranslation = Core.Language.GetFromCombo(this.cAnotherLanguage1) != null && Core.Language.GetFromCombo(this.cAnotherLanguage1).Equals(anotherLanguage.Language) && pendingTranslation.From == null;
 
                         if (!anotherLanguage.Translators.Contains(translatorUi.Translator))
                             continue; // translator nepodporuje pro nasledujici jazyky preklady
@@ -605,6 +605,7 @@ namespace BeltaZo
                         AddIconToTranslation(headerLine, Locale.TranslateThis, "arrow_right.png", () =>
                         {
                             this.cInputText.Text = translationResult.Translation;
+                            if (pendingTranslation != null) return; // zpravu zahod
                             pendingTranslation = new TranslationRequest(translationResult.Translation, translationResult.To, translationResult.From);
                             this.ProcessPendingTranslation();
                         });

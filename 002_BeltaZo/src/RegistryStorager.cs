@@ -25,6 +25,7 @@ namespace BeltaZo
         public void CreateUserRegistrySpace()
         {
             RegistryKey dralaviaSpace = Registry.CurrentUser.CreateSubKey(Space);
+            dralaviaSpace.Close();
         }
 
         public string GetValue(string name, string defaultValue)
@@ -98,6 +99,7 @@ namespace BeltaZo
         internal bool SpaceExists()
         {
             RegistryKey space = Registry.CurrentUser.OpenSubKey(Space);
+            space?.Close();
             return (space != null);
         }
 
