@@ -493,7 +493,7 @@ namespace BeltaZo
                     foreach (var anotherLanguage in activeLanguageComboboxes)
                     {
                         // Je to hlavni prelozeni nebo ne
-                        var isMainTranslation = Core.Language.GetFromCombo(this.cAnotherLanguage1) != null && Core.Language.GetFromCombo(this.cAnotherLanguage1).Equals(anotherLanguage.Language) && pendingTranslation.From == null;
+                        var isMainTranslation = anotherLanguage.Language.Equals(this.cAnotherLanguage1) && pendingTranslation.From == null;
 
                         if (!anotherLanguage.Translators.Contains(translatorUi.Translator))
                             continue; // translator nepodporuje pro nasledujici jazyky preklady
