@@ -556,7 +556,6 @@ namespace BeltaZo
             {
                 progressService.Step();
                 this.ProcessTranslateResult(allTasks, translatorUi, isMainTranslation);
-                return;
             }, TaskScheduler.FromCurrentSynchronizationContext());
 
             return task;
@@ -575,13 +574,13 @@ namespace BeltaZo
                 translatorUi.cOutputText.Document.Clear();
                 translatorUi.cOutputText.IsDocumentEnabled = true;
 
-                bool allComplete = false;
+                bool anyRunning = false;
 
                 foreach (var translation in allTasks)
                 {
                     if (!translation.IsCompleted)
                     {
-                        allComplete = true;
+                        anyRunning = true;
                         continue;
                     }
 
@@ -630,8 +629,8 @@ namespace BeltaZo
                     }
                 }
 
-                this.cTranslators.Visibility = allComplete && translatorUi.cOutputText.Document.Blocks.Count <= 0 ? Visibility.Collapsed : Visibility.Visible;
-                if (!allComplete && translatorUi.cOutputText.Document.Blocks.Count == 0)
+                this.cTranslators.Visibility = anyRunning && translatorUi.cOutputText.Document.Blocks.Count <= 0 ? Visibility.Collapsed : Visibility.Visible;
+                if (!anyRunning && translatorUi.cOutputText.Document.Blocks.Count == 0)
                     translatorUi.cOutputText.Document.SetText(Locale.AllTranslatesAreSameAsInput);
             }
             catch (Exception err)
@@ -642,18 +641,18 @@ namespace BeltaZo
 
         private void AddIconToTranslation(Span headerLine, string tooltip, string icon, Action onClick)
         {
-            var imgSourceClipboard = new Uri("pack://application:,,,/BeltaZo;component/Resources/" + icon, UriKind.RelativeOrAbsolute);
-            var clipboardIcon = new Image
+            var iconSource = new Uri("pack://application:,,,/BeltaZo;component/Resources/" + icon, UriKind.RelativeOrAbsolute);
+            var iconImage = new Image
             {
-                Source = System.Windows.Media.Imaging.BitmapFrame.Create(imgSourceClipboard),
+                Source = System.Windows.Media.Imaging.BitmapFrame.Create(iconSource),
             };
-            clipboardIcon.Width = 16;
-            clipboardIcon.Height = 16;
-            clipboardIcon.MouseDown += (s, e) => onClick();
-            clipboardIcon.ToolTip = tooltip;
-            clipboardIcon.Cursor = System.Windows.Input.Cursors.Hand;
-            clipboardIcon.Margin = new Thickness(0, 0, 3, 0);
-            headerLine.Inlines.Add(clipboardIcon);
+            iconImage.Width = 16;
+            iconImage.Height = 16;
+            iconImage.MouseDown += (s, e) => onClick();
+            iconImage.ToolTip = tooltip;
+            iconImage.Cursor = System.Windows.Input.Cursors.Hand;
+            iconImage.Margin = new Thickness(0, 0, 3, 0);
+            headerLine.Inlines.Add(iconImage);
         }
 
         private void ClipboardIconClick(TranslationResult translationResult)

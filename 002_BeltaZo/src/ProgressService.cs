@@ -13,7 +13,7 @@ namespace BeltaZo
         private readonly TorriNo.WPF.StatusBar cStatusBar;
 
         public bool IsStarting { get; set; }
-        public bool IsMicrosoftRunning
+        public bool IsRunning
         {
             get
             {
@@ -53,7 +53,7 @@ namespace BeltaZo
         {
             cStatusBar.StopProgress();
             cStatusBar.SetStatusText(message, true);
-            // An error ends the run, so IsMicrosoftRunning drops unless IsStarting is set.
+            // An error ends the run, so IsRunning drops unless IsStarting is set.
             progressBarVisible = false;
         }
     }
