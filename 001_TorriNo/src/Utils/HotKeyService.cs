@@ -79,7 +79,7 @@ namespace TorriNo.Utils
                 if (message.Msg == WM_HOTKEY)
                 {
                     Keys key = (Keys)(((int)message.LParam >> 16) & 0xFFFF);
-                    ModifierKeys modifier = (ModifierKeys)(uint)((int)message.LParam & 0xFFFF);
+                    ModifierKeys modifier = (ModifierKeys)((int)message.LParam & 0xFFFF);
 
                     if (this.KeyPressed != null)
                         KeyPressed(this, new KeyDefinition(modifier, KeyDefinition.FormKeyToWpfKey(key)));

@@ -29,7 +29,7 @@ namespace TorriNo.Utils
         {
             byte[] keys = new byte[256];
             if (!GetKeyboardState(keys))
-                throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
+                throw new Win32Exception(Marshal.GetLastWin32Error());
 
             return keys;
         }
@@ -166,10 +166,10 @@ namespace TorriNo.Utils
         {
             get
             {
-                var keyz = TwiceKeyToBytes;
-                if (keyz == null)
+                var keys = TwiceKeyToBytes;
+                if (keys == null)
                     return true;
-                return AnyKeyPressedExceptThis(keyz) ? true : false;
+                return AnyKeyPressedExceptThis(keys);
             }
         }
 
@@ -183,14 +183,14 @@ namespace TorriNo.Utils
                     return null;
                 }
 
-                byte[] keyz = null;
+                byte[] keys = null;
                 switch (TwiceKey)
                 {
-                    case Keys.Shift: keyz = new byte[] { 0xA1, 0xA0, 0x10 }; break;
-                    case Keys.Control: keyz = new byte[] { 0xA3, 0xA2, 0x11 }; break;
-                    case Keys.Alt: keyz = new byte[] { 0xA5, 0xA4, 0x12 }; break;
+                    case Keys.Shift: keys = new[] { (byte)Keys.RShiftKey, (byte)Keys.LShiftKey, (byte)Keys.ShiftKey }; break;
+                    case Keys.Control: keys = new[] { (byte)Keys.RControlKey, (byte)Keys.LControlKey, (byte)Keys.ControlKey }; break;
+                    case Keys.Alt: keys = new[] { (byte)Keys.RMenu, (byte)Keys.LMenu, (byte)Keys.Menu }; break;
                 }
-                return keyz;
+                return keys;
             }
         }
     }
