@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BeltaZo.Localization;
@@ -10,7 +11,7 @@ namespace BeltaZo.Core
     public abstract class ATranslator
     {
         public abstract string GetName();
-        public abstract Task<System.Collections.Generic.List<Language>> GetLangauges(string targetLanguageCode, ProgressService progress);
+        public abstract Task<List<Language>> GetLangauges(string targetLanguageCode, ProgressService progress);
 
         public abstract Task PreloadToken(ProgressService progressService);
 

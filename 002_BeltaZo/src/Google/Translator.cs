@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using System.Web;
 using Google.Apis.Auth.OAuth2;
 using Google.Cloud.Translation.V2;
 
@@ -32,11 +36,11 @@ namespace BeltaZo.Google
             // The credential is parsed from the inline service-account JSON, so malformed JSON
             // makes the constructor throw.
             // GOOGLE_APPLICATION_CREDENTIALS, when set, names a service-account file used instead.
-            var credentialsFile = System.Environment.GetEnvironmentVariable("GOOGLE_APPLICATION_CREDENTIALS");
+            var credentialsFile = Environment.GetEnvironmentVariable("GOOGLE_APPLICATION_CREDENTIALS");
             var credentials = credentialsFile != null ? GoogleCredential.FromFile(credentialsFile) : GoogleCredential.FromJson(json);
 
             // BELTAZO_GOOGLE_URL, when set, points the client at another address.
-            var baseUri = System.Environment.GetEnvironmentVariable("BELTAZO_GOOGLE_URL");
+            var baseUri = Environment.GetEnvironmentVariable("BELTAZO_GOOGLE_URL");
             client = baseUri == null
                 ? TranslationClient.Create(credentials)
                 : new TranslationClientBuilder { BaseUri = baseUri, GoogleCredential = credentials }.Build();
@@ -47,28 +51,26 @@ namespace BeltaZo.Google
         /// <summary>
         /// Language names come back in the language given by targetLanguageCode, not in English.
         /// </summary>
-        public override System.Threading.Tasks.Task<System.Collections.Generic.List<Language>> GetLangauges(string targetLanguageCode, ProgressService progress)
+        public override Task<List<Language>> GetLangauges(string targetLanguageCode, ProgressService progress)
         {
-            System.Console.WriteLine("Google: list of langauges");
+            Console.WriteLine("Google: list of langauges");
             // If listing fails, reading prevTask.Result rethrows inside the continuation, so the
             // returned task faults with an AggregateException.
             return client.ListLanguagesAsync(targetLanguageCode).ContinueWith(prevTask => prevTask.Result.Select(l => new Language(l.Code, l.Name)).ToList());
         }
 
-        public override System.Threading.Tasks.Task PreloadToken(ProgressService progressService)
+        public override Task PreloadToken(ProgressService progressService)
         {
             // Nothing needs preloading here; an empty task is returned so callers can await every
             // translator the same way.
-            return System.Threading.Tasks.Task.Run(() => { });
+            return Task.Run(() => { });
         }
 
         public override string Translate(string text, Language fromLanguage, Language toLanguage)
         {
-            var sw = System.Diagnostics.Stopwatch.StartNew();
             // TranslateText takes the target before the source, the reverse of this method's
             // parameter order.
             var result = client.TranslateText(text, toLanguage.Code, fromLanguage.Code);
-            sw.Stop();
             return result.TranslatedText;
         }
 
@@ -77,9 +79,9 @@ namespace BeltaZo.Google
         public override string GetUrl(Core.TranslationResult translationResult)
         {
             return string.Format(@"https://translate.google.com/#{0}/{1}/{2}",
-                System.Web.HttpUtility.UrlEncode(translationResult.From.Code),
-                System.Web.HttpUtility.UrlEncode(translationResult.To.Code),
-                System.Web.HttpUtility.UrlEncode(translationResult.InputText));
+                HttpUtility.UrlEncode(translationResult.From.Code),
+                HttpUtility.UrlEncode(translationResult.To.Code),
+                HttpUtility.UrlEncode(translationResult.InputText));
         }
     }
 }

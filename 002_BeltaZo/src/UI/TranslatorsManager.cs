@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using TorriNo.Utils.Cache;
 using BeltaZo.Core;
 
@@ -34,15 +37,15 @@ namespace BeltaZo.UI
         /// <summary>
         /// Maps each language to the translators that support it, in TranslatorsUi order.
         /// </summary>
-        public async System.Threading.Tasks.Task<System.Collections.Generic.Dictionary<Language, System.Collections.Generic.List<ATranslator>>> GetLanguages()
+        public async Task<Dictionary<Language, List<ATranslator>>> GetLanguages()
         {
-            var languages = new System.Collections.Generic.Dictionary<Language, System.Collections.Generic.List<ATranslator>>();
+            var languages = new Dictionary<Language, List<ATranslator>>();
             foreach (var translator in translators)
             {
                 var cacheKey = @"languages-" + translator.GetName();
                 // Entries older than seven days are cleared first, so the list is fetched again
                 // about weekly.
-                cache.Clear(cacheKey, System.TimeSpan.FromDays(7));
+                cache.Clear(cacheKey, TimeSpan.FromDays(7));
 
                 var langs = await cache.LoadAsync(cacheKey, () => translator.GetLangauges(systemLanguageTwoLetter, progressService));
                 foreach (var lang in langs)
@@ -50,7 +53,7 @@ namespace BeltaZo.UI
                     // Language equality uses Code only, so the same code from several translators
                     // merges into one entry.
                     if (!languages.ContainsKey(lang))
-                        languages.Add(lang, new System.Collections.Generic.List<ATranslator> { translator });
+                        languages.Add(lang, new List<ATranslator> { translator });
                     else
                         languages[lang].Add(translator);
                 }
@@ -59,16 +62,16 @@ namespace BeltaZo.UI
             return languages;
         }
 
-        public System.Threading.Tasks.Task ForActiveAsync(System.Func<ATranslator, System.Threading.Tasks.Task> function)
+        public Task ForActiveAsync(Func<ATranslator, Task> function)
         {
-            var tasks = new System.Collections.Generic.List<System.Threading.Tasks.Task>();
+            var tasks = new List<Task>();
             // IsActive is read at call time, and each function starts before the next is called,
             // so they run concurrently; with none active the result completes at once.
             foreach (var ui in TranslatorsUi)
                 if (ui.IsActive)
                     tasks.Add(function(ui.Translator));
 
-            return System.Threading.Tasks.Task.WhenAll(tasks);
+            return Task.WhenAll(tasks);
         }
     }
 }
