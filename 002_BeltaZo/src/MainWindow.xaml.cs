@@ -184,7 +184,7 @@ namespace BeltaZo
             {
                 hotkey.KeyPressed += Hotkey_KeyPressed;
                 try {
-                  hotkey.RegisterHotKey(new KeyDefinition(TorriNo.Utils.ModifierKeys.Alt | TorriNo.Utils.ModifierKeys.Control, KeyDefinition.FormKeyToWpfKey((System.Windows.Forms.Keys)cHotkey.SelectedIndex - 3 + (int)System.Windows.Forms.Keys.A)));
+                  hotkey.RegisterHotKey(new KeyDefinition(TorriNo.Utils.ModifierKeys.Alt | TorriNo.Utils.ModifierKeys.Control, KeyDefinition.FormKeyToWpfKey((Keys)cHotkey.SelectedIndex - 3 + (int)Keys.A)));
                 } catch {
                     MyApp.ShowMessage(Locale.CouldNotRegister, MessageBoxImage.Error);
                 }
@@ -377,24 +377,24 @@ namespace BeltaZo
                 : new GridLength(0);
 
             this.cTranslatorEnablerGoogleText.Foreground = new SolidColorBrush(cTranslatorEnablerGoogle.IsChecked == true
-                ? System.Windows.Media.Color.FromRgb(0, 0, 0)
-                : System.Windows.Media.Color.FromRgb(150, 150, 150));
+                ? Color.FromRgb(0, 0, 0)
+                : Color.FromRgb(150, 150, 150));
             this.cTranslatorEnablerMicrosoftText.Foreground = new SolidColorBrush(cTranslatorEnablerMicrosoft.IsChecked == true
-                ? System.Windows.Media.Color.FromRgb(0, 0, 0)
-                : System.Windows.Media.Color.FromRgb(150, 150, 150));
+                ? Color.FromRgb(0, 0, 0)
+                : Color.FromRgb(150, 150, 150));
 
             this.cTranslatorEnablerGoogleTab.BorderThickness = cTranslatorEnablerGoogle.IsChecked == true
                 ? new Thickness(1, 1, 1, 0)
                 : new Thickness(0);
             this.cTranslatorEnablerGoogleTab.Background = new SolidColorBrush(cTranslatorEnablerGoogle.IsChecked == true
-                ? System.Windows.Media.Color.FromRgb(255, 255, 255)
-                : System.Windows.Media.Color.FromArgb(0, 0, 0, 0));
+                ? Color.FromRgb(255, 255, 255)
+                : Color.FromArgb(0, 0, 0, 0));
             this.cTranslatorEnablerMicrosoftTab.BorderThickness = cTranslatorEnablerMicrosoft.IsChecked == true
                 ? new Thickness(1, 1, 1, 0)
                 : new Thickness(0);
             this.cTranslatorEnablerMicrosoftTab.Background = new SolidColorBrush(cTranslatorEnablerMicrosoft.IsChecked == true
-                ? System.Windows.Media.Color.FromRgb(255, 255, 255)
-                : System.Windows.Media.Color.FromArgb(0, 0, 0, 0));
+                ? Color.FromRgb(255, 255, 255)
+                : Color.FromArgb(0, 0, 0, 0));
             this.cOutputTextMicrosoft.Margin = cTranslatorEnablerGoogle.IsChecked == true
                 ? new Thickness(5, 0, 0, 0)
                 : new Thickness(0);
@@ -669,7 +669,7 @@ namespace BeltaZo
         private Brush GetTranslationBackground(Language from, Language to)
         {
             var isFrom = true;
-            var color = System.Windows.Media.Color.FromRgb(0, 0, 0); // hlavni jazyk
+            var color = Color.FromRgb(0, 0, 0); // hlavni jazyk
 
             Language anotherLanguage = null;
             if (Core.Language.GetFromCombo(cMainLanguage).Equals(@from))
@@ -683,24 +683,24 @@ namespace BeltaZo
             }
 
             if (Core.Language.GetFromCombo(this.cAnotherLanguage1) != null && Core.Language.GetFromCombo(this.cAnotherLanguage1).Equals(anotherLanguage))
-                color = System.Windows.Media.Color.FromRgb(0, 255, 0);
+                color = Color.FromRgb(0, 255, 0);
 
             if (Core.Language.GetFromCombo(this.cAnotherLanguage2) != null && Core.Language.GetFromCombo(this.cAnotherLanguage2).Equals(anotherLanguage))
-                color = System.Windows.Media.Color.FromRgb(255, 0, 0);
+                color = Color.FromRgb(255, 0, 0);
 
             if (Core.Language.GetFromCombo(this.cAnotherLanguage3) != null && Core.Language.GetFromCombo(this.cAnotherLanguage3).Equals(anotherLanguage))
-                color = System.Windows.Media.Color.FromRgb(255, 255, 0);
+                color = Color.FromRgb(255, 255, 0);
 
             if (Core.Language.GetFromCombo(this.cAnotherLanguage4) != null && Core.Language.GetFromCombo(this.cAnotherLanguage4).Equals(anotherLanguage))
-                color = System.Windows.Media.Color.FromRgb(0, 0, 255);
+                color = Color.FromRgb(0, 0, 255);
 
 
             return new LinearGradientBrush(
              new GradientStopCollection
                 {
-                    new GradientStop(System.Windows.Media.Color.FromArgb(isFrom ? (byte) 10 : (byte) 50, color.R, color.G, color.B), 0),
-                    new GradientStop(System.Windows.Media.Color.FromArgb(10, color.R, color.G, color.B), 0.5),
-                    new GradientStop(System.Windows.Media.Color.FromArgb(isFrom ? (byte) 50 : (byte) 10, color.R, color.G, color.B), 1),
+                    new GradientStop(Color.FromArgb(isFrom ? (byte) 10 : (byte) 50, color.R, color.G, color.B), 0),
+                    new GradientStop(Color.FromArgb(10, color.R, color.G, color.B), 0.5),
+                    new GradientStop(Color.FromArgb(isFrom ? (byte) 50 : (byte) 10, color.R, color.G, color.B), 1),
                 });
         }
         #endregion
@@ -712,7 +712,7 @@ namespace BeltaZo
         public async Task Restore()
         {
             Show();
-            this.WindowState = System.Windows.WindowState.Normal;
+            this.WindowState = WindowState.Normal;
             Activate();
             cInputText.Focus();
             cInputText.SelectAll();
@@ -766,7 +766,7 @@ namespace BeltaZo
                 this.cUpdateLabel.IsEnabled = true;
                 this.cUpdateLabelLink.Inlines.Clear();
                 this.cUpdateLabelLink.Inlines.Add(new Run(Locale.NewVersion));
-                this.cUpdateLabelLink.Foreground = new SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 0, 0));
+                this.cUpdateLabelLink.Foreground = new SolidColorBrush(Color.FromRgb(255, 0, 0));
             }
             catch (Exception err)
             {
@@ -933,7 +933,7 @@ namespace BeltaZo
         /// </summary>
         private void HideWindow()
         {
-            this.WindowState = System.Windows.WindowState.Minimized;
+            this.WindowState = WindowState.Minimized;
         }
 
         /// <summary>
