@@ -24,13 +24,13 @@ namespace BeltaZo
 
         protected override TorriNo.Utils.AppStorage GetAppStorage()
         {
-            return new RegistryStorage(RegistryStorage.Value);
+            return new RegistryStorage(RegistryStorager.Value);
         }
 
         /// <summary>
         /// Created on first use in GetAppStorage, so the registry store is opened once.
         /// </summary>
-        public Lazy<RegistryStorager> RegistryStorage = new Lazy<RegistryStorager>(() => new RegistryStorager("BeltaZo"));
+        public Lazy<RegistryStorager> RegistryStorager = new Lazy<RegistryStorager>(() => new RegistryStorager("BeltaZo"));
         [STAThread]
         public static void Main(string[] args)
         {

@@ -207,7 +207,7 @@ namespace BeltaZo
                 }
                 specialHotKey.RegisterHotKey(key);
             }
-            this.cOnStart.IsChecked = MyApp.RegistryStorage.Value.GetOnStartup();
+            this.cOnStart.IsChecked = MyApp.RegistryStorager.Value.GetOnStartup();
             this.cHideAfterClipboard.IsChecked = MyApp.AppStorage.HideAfterClipboard;
 
             this.cTranslatorEnablerGoogle.IsChecked = MyApp.AppStorage.GoogleEnabled;
@@ -791,7 +791,7 @@ namespace BeltaZo
             if(progressService.IsStarting)
                 return;
             
-            MyApp.RegistryStorage.Value.SetOnStartup(cOnStart.IsChecked == true, System.Environment.GetCommandLineArgs()[0] + " -minimize");
+            MyApp.RegistryStorager.Value.SetOnStartup(cOnStart.IsChecked == true, System.Environment.GetCommandLineArgs()[0] + " -minimize");
         }
 
         /// <summary>
