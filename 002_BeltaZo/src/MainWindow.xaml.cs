@@ -672,13 +672,13 @@ namespace BeltaZo
             var color = Color.FromRgb(0, 0, 0); // hlavni jazyk
 
             Language anotherLanguage = null;
-            if (Core.Language.GetFromCombo(cMainLanguage).Equals(@from))
+            if (Core.Language.GetFromCombo(cMainLanguage).Equals(from))
             {
                 anotherLanguage = to;
             }
             else
             {
-                anotherLanguage = @from;
+                anotherLanguage = from;
                 isFrom = false;
             }
 
